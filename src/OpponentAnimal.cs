@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses all Opponent behaviour unchanged; no indicators.
+/// </summary>
+public class OpponentAnimal : Opponent
+{
+}

@@ -1,0 +1,117 @@
+using UnityEngine;
+
+/// <summary>
+/// Opponent that flashes the matching indicator while it prepares and makes a random lane change.
+/// </summary>
+public class OpponentVehicle : Opponent
+{
+	private GameObject lightIndicatorLeft;
+
+	private GameObject lightIndicatorRight;
+
+	private OpponentVehicle.Indicator flashingIndicator;
+
+	private float indicatorTime;
+
+	/// <summary>
+	/// Both lights start off so the first update finds no indicator flashing.
+	/// </summary>
+	private void Start()
+	{
+		this.findIndicators();
+		this.disableIndicator(OpponentVehicle.Indicator.Left);
+		this.disableIndicator(OpponentVehicle.Indicator.Right);
+	}
+
+	private void findIndicators()
+	{
+		Transform[] componentsInChildren = base.transform.GetComponentsInChildren<Transform>(true);
+		Transform[] array = componentsInChildren;
+		for (int i = 0; i < array.Length; i++)
+		{
+			Transform transform = array[i];
+			if (transform.tag == "IndicatorLeft")
+			{
+				this.lightIndicatorLeft = transform.gameObject;
+			}
+			else if (transform.tag == "IndicatorRight")
+			{
+				this.lightIndicatorRight = transform.gameObject;
+			}
+			// Stops once both are found; a missing tag leaves that light null.
+			if (this.lightIndicatorLeft != null && this.lightIndicatorRight != null)
+			{
+				break;
+			}
+		}
+	}
+
+	private void enableIndicator()
+	{
+		if (this.isRandomChangeToLeft())
+		{
+			this.disableIndicator(OpponentVehicle.Indicator.Right);
+			this.enableIndicator(OpponentVehicle.Indicator.Left);
+		}
+		else if (this.isRandomChangeToRight())
+		{
+			this.disableIndicator(OpponentVehicle.Indicator.Left);
+			this.enableIndicator(OpponentVehicle.Indicator.Right);
+		}
+	}
+
+	private void enableIndicator(OpponentVehicle.Indicator indicator)
+	{
+		GameObject gameObject = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
+		gameObject.SetActive(true);
+		this.flashingIndicator = indicator;
+		this.indicatorTime = GameplayData.RaceTime;
+	}
+
+	private void disableIndicator(OpponentVehicle.Indicator indicator)
+	{
+		GameObject gameObject = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
+		gameObject.SetActive(false);
+		// Any disable clears the flashing state, which is why enableIndicator turns the opposite
+		// light off before turning the wanted one on.
+		this.flashingIndicator = OpponentVehicle.Indicator.None;
+	}
+
+	private void flashIndicator(OpponentVehicle.Indicator indicator)
+	{
+		GameObject gameObject = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
+		gameObject.SetActive(!gameObject.activeSelf);
+		this.indicatorTime = GameplayData.RaceTime;
+	}
+
+	private void Update()
+	{
+		this.updateIndicators();
+	}
+
+	private void updateIndicators()
+	{
+		if (this.isChangingToRandomLane())
+		{
+			if (this.flashingIndicator == OpponentVehicle.Indicator.None)
+			{
+				this.enableIndicator();
+			}
+			else if (GameplayData.RaceTime - this.indicatorTime > 0.25f)
+			{
+				this.flashIndicator(this.flashingIndicator);
+			}
+		}
+		else if (this.flashingIndicator != OpponentVehicle.Indicator.None)
+		{
+			this.disableIndicator(this.flashingIndicator);
+		}
+	}
+
+	private enum Indicator
+	{
+		None,
+		Left,
+		Right
+	}
+}

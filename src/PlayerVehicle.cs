@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Player variant with no behaviour beyond the base.
+/// </summary>
+public class PlayerVehicle : Player
+{
+}
