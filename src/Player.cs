@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Tutorial;
+using static Tutorial;
 
 /// <summary>
 /// Base for the player-controlled racer: turns events into lane changes, slipstream combos, hit

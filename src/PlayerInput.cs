@@ -1,5 +1,5 @@
 using UnityEngine;
-using Tutorial;
+using static Tutorial;
 
 /// <summary>
 /// Turns the first touch into left or right lane input by screen half, with tutorial gating per

@@ -1,0 +1,6 @@
+/// <summary>
+/// A block of road scenery handed out with AskForFreeBlock.
+/// </summary>
+public class Block
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Animation set of the players' cars.
+/// </summary>
+public enum GameAnimation
+{
+}

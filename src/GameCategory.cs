@@ -1,0 +1,6 @@
+/// <summary>
+/// Category of the players' cars.
+/// </summary>
+public enum GameCategory
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An object handed out by the object pool.
+/// </summary>
+public class PoolObj
+{
+}

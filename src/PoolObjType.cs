@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of pooled object asked for with AskForFreeObj.
+/// </summary>
+public enum PoolObjType
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Identifies a scenery theme of the race.
+/// </summary>
+public enum ThemeId
+{
+}
