@@ -328,7 +328,7 @@ public abstract class Player : Character
             speed.x -= rb.velocity.x * gripDeadX * Time.fixedDeltaTime;
             speed.z -= rb.velocity.z * gripDeadZ * Time.fixedDeltaTime;
         }
-        rb.AddForce(speed, ForceMode.Acceleration);
+        rb.AddForce(speed, ForceMode.VelocityChange);
 
         // Rotation
         Vector3 rotation = new Vector3(rb.velocity.x * rotCoef, 0, 1);
