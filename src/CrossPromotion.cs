@@ -75,15 +75,14 @@ public class CrossPromotion : MonoBehaviour
 		DisableCrossPromotion();
 		
 		dummyIconsCrossPromotion = AppEventHandlerData.Instance.dummyIconsCrossPromotion;
-		// Every loop in this class runs to the list's Capacity, so at least that many textures
-		// must be assigned.
-		dummyUrlsCrossPromotion = new string[crossPromotionTextures.Capacity];
-		dummyNamesCrossPromotion = new string[crossPromotionTextures.Capacity];
+		// Every loop in this class runs over the assigned textures.
+		dummyUrlsCrossPromotion = new string[crossPromotionTextures.Count];
+		dummyNamesCrossPromotion = new string[crossPromotionTextures.Count];
 		
 		// Any other account, such as None, leaves the fallback URL and name entries null.
 		if(AppEventHandlerData.Instance.account == AppEventHandlerData.Account.AlleTro)
 		{
-			// Indices 0 to 2 are written, so the texture list needs a capacity of at least 3.
+			// Indices 0 to 2 are written, so the texture list needs at least 3 entries.
 			dummyUrlsCrossPromotion[0] = "990922650";
 			dummyUrlsCrossPromotion[1] = "996986893";
 			dummyUrlsCrossPromotion[2] = "932381063";
@@ -137,7 +136,7 @@ public class CrossPromotion : MonoBehaviour
 		{
 			bool existsFile = true;
 			
-			for(int i = 0; i < crossPromotionTextures.Capacity; i++)
+			for(int i = 0; i < crossPromotionTextures.Count; i++)
 			{
 				if(!File.Exists(Path.Combine(Application.persistentDataPath,"icon" + i + ".png")))
 					existsFile = false;
@@ -188,9 +187,9 @@ public class CrossPromotion : MonoBehaviour
 							iconsCrossPromotion.Add(webResource.texture);
 					}
 					
-					// Needs at least Capacity results. Each icon is cached to disk and its URL and
+					// Needs at least Count results. Each icon is cached to disk and its URL and
 					// name to prefs, so the next launch can skip the fetch.
-					for(int i = 0; i < crossPromotionTextures.Capacity; i++)
+					for(int i = 0; i < crossPromotionTextures.Count; i++)
 					{
 						crossPromotionTextures[i].mainTexture = iconsCrossPromotion[i];
 						
@@ -207,7 +206,7 @@ public class CrossPromotion : MonoBehaviour
 			}
 			else
 			{
-				for(int i = 0; i < crossPromotionTextures.Capacity; i++)
+				for(int i = 0; i < crossPromotionTextures.Count; i++)
 				{
 					crossPromotionTextures[i].mainTexture = ReadTextureFromDisk(i);
 				}
@@ -217,7 +216,7 @@ public class CrossPromotion : MonoBehaviour
 		}
 		else //REVIEW
 		{
-			for(int i = 0; i < crossPromotionTextures.Capacity; i++)
+			for(int i = 0; i < crossPromotionTextures.Count; i++)
 				crossPromotionTextures[i].mainTexture = dummyIconsCrossPromotion[i];
 			
 			ShowCrossPromotion();
@@ -228,7 +227,7 @@ public class CrossPromotion : MonoBehaviour
 	{
 		crossPromotion.enabled = false;
 		
-		for(int i = 0; i < crossPromotionTextures.Capacity; i++)
+		for(int i = 0; i < crossPromotionTextures.Count; i++)
 			crossPromotionTextures[i].enabled = false;
 	}
 	
@@ -249,7 +248,7 @@ public class CrossPromotion : MonoBehaviour
 		{
 			prevIconCrossPromotion++;
 			
-			if(prevIconCrossPromotion >= crossPromotionTextures.Capacity) 
+			if(prevIconCrossPromotion >= crossPromotionTextures.Count) 
    			{
 				prevIconCrossPromotion = 0;
    			}
@@ -258,13 +257,13 @@ public class CrossPromotion : MonoBehaviour
 		}
 		else
 		{
-			if(prevIconCrossPromotion >= crossPromotionTextures.Capacity)
+			if(prevIconCrossPromotion >= crossPromotionTextures.Count)
 			{
 				prevIconCrossPromotion = 0;
 			}
 		}
 	
-		for(int i = 0; i < crossPromotionTextures.Capacity; i++)
+		for(int i = 0; i < crossPromotionTextures.Count; i++)
 		{
 			if(i == prevIconCrossPromotion)
 			{

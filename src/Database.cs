@@ -63,8 +63,8 @@ public class Database : MonoBehaviour
 
 	public static bool AllPlayersBought()
 	{
-		// True only if every index from 0 to Capacity-1 has its Player_i key set.
-		for(int i = 0; i < CoreConfig.Instance.players.Capacity; i++)
+		// True only if every index from 0 to Count-1 has its Player_i key set.
+		for(int i = 0; i < CoreConfig.Instance.players.Count; i++)
 		{
 			if(!LoadUnlockPlayer(i))
 			{
