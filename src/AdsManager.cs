@@ -110,13 +110,13 @@ public class AdsManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Nothing shows when onlyWhenTutorialDone is false, so callers must pass true to show an ad.
+    /// With onlyWhenTutorialDone the ad shows only once the tutorial is done; never with no-ads.
     /// </summary>
     public static void ShowPromotion(bool onlyWhenTutorialDone = true)
     {
         if (AppEventHandler.IsiOSorAndroid)
         {
-            if (!Database.LoadNoAds() && onlyWhenTutorialDone && Database.LoadTutorialDone())
+            if (!Database.LoadNoAds() && (!onlyWhenTutorialDone || Database.LoadTutorialDone()))
             {
                 AlleTro.Bridge.showHZInterstitialAd("main-menu");
             }
