@@ -230,6 +230,8 @@ public sealed class Gameplay : MonoBehaviour
 
 		updateMeters();
 
+		updateTheme();
+
 		if(raceTimeExeeded())
 		{
 			SetStateTimeOut();
@@ -369,7 +371,7 @@ public sealed class Gameplay : MonoBehaviour
 
 			GameplayData.TotalMeters +=  (meters * metersMultiplier);
 
-			EventManager.OnAddExplosionMeters(meters);
+			EventManager.OnAddExplosionMeters((meters * metersMultiplier));
 		}
 	}
 
@@ -381,8 +383,7 @@ public sealed class Gameplay : MonoBehaviour
 
 			GameplayData.TotalMeters +=  (meters * metersMultiplier);
 
-			// Listeners get the multiplied amount here, but explosion listeners get the raw
-			// amount.
+			// Listeners get the multiplied amount, as for explosions.
 			EventManager.OnAddComboMeters((meters * metersMultiplier));
 		}
     }
