@@ -32,6 +32,70 @@ public abstract class GameTest : IDisposable
 		Engine.Launch();
 	}
 
+	protected Scene scene;
+
+	protected static Player Car
+	{
+		get { return GameplayData.Player; }
+	}
+
+	/// <summary>
+	/// The scene as the example builds it; Unity's first frame is left to the caller.
+	/// </summary>
+	protected Scene Build(bool tutorialDone = true)
+	{
+		Database.SaveTutorialDone(tutorialDone);
+		return scene = Scene.Build();
+	}
+
+	/// <summary>
+	/// Runs the first frame, picks the car and starts its race at once, with a fixed random seed.
+	/// </summary>
+	protected static void Race(int car = 0)
+	{
+		Engine.Frame();
+		UnityEngine.Random.seed = 7;
+		EventManager.OnSelectToPlay(car, 0);
+		Engine.Frame();
+	}
+
+	/// <summary>
+	/// The Spawner places no traffic or turbo pick-ups of its own.
+	/// </summary>
+	protected void NoTraffic()
+	{
+		scene.Spawner.opponentGap = scene.Spawner.turboGap = 1e6f;
+	}
+
+	/// <summary>
+	/// Places the pooled opponent in the lane ahead of the player, as the Spawner does.
+	/// </summary>
+	protected GameObject PlaceOpponent(Lane lane, float ahead, int index = 0)
+	{
+		GameObject opponent = scene.Spawner.opponents[index];
+		opponent.SetActive(false);
+		opponent.transform.position = new Vector3(lane.Pos, 0, Car.transform.position.z + ahead);
+		opponent.SetActive(true);
+		EventManager.OnSpawnOpponent(lane);
+		return opponent;
+	}
+
+	protected static void Touch(bool right)
+	{
+		Input.AddTouch(new Vector2(right ? Screen.width * 0.75f : Screen.width * 0.25f, Screen.height / 2), 0);
+		Engine.Run(0.05f);
+	}
+
+	/// <summary>
+	/// Runs frames until the condition holds, for at most the seconds.
+	/// </summary>
+	protected static void RunUntil(Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * Application.targetFrameRate && !condition(); i++)
+			Engine.Frame();
+		Assert.True(condition());
+	}
+
 	public void Dispose()
 	{
 		Directory.Delete(dataPath, true);

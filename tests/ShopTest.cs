@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -28,5 +29,36 @@ public class ShopTest : GameTest
 		Assert.False(Database.LoadUnlockPlayer(2));
 		Assert.False(Database.LoadUnlockAll());
 		Assert.False(Database.LoadNoAds());
+	}
+}
+
+public class UnlockTest : GameTest
+{
+	[Fact]
+	public void EveryCarIsUnlockedAtStartFreeOnesFirst()
+	{
+		AppEventHandlerData.PlayerData[] products = AppEventHandlerData.Instance.playerProducts;
+		products[0].free = false;
+		products[2].free = true;
+		List<string> unlocked = new List<string>();
+		EventManager.UnlockPlayer += (s, e) => unlocked.Add("player " + e.Player);
+		EventManager.UnlockAll += (s, e) => unlocked.Add("all");
+		try
+		{
+			Build();
+			Assert.False(Database.AllPlayersBought());
+			Engine.Frame();
+		}
+		finally
+		{
+			products[0].free = true;
+			products[2].free = false;
+		}
+
+		Assert.Equal(new[] { "player 2", "player 0", "player 1", "all" }, unlocked);
+		Assert.True(Database.LoadUnlockAll());
+		Assert.True(Database.AllPlayersBought());
+		PlayerPrefs.SetInt("Player_1", 0);
+		Assert.False(Database.AllPlayersBought());
 	}
 }

@@ -1,0 +1,145 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class RaceTest : GameTest
+{
+	private static bool listens(object target)
+	{
+		return typeof(EventManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)
+			.Select(f => (Delegate)f.GetValue(null)).Where(d => d != null)
+			.Any(d => d.GetInvocationList().Any(h => h.Target == target));
+	}
+
+	/// <summary>
+	/// Degrees the wheel turns in one frame.
+	/// </summary>
+	private static float spin(Transform wheel)
+	{
+		Quaternion before = wheel.localRotation;
+		Engine.Frame();
+		Quaternion after = wheel.localRotation;
+		float dot = Math.Abs(before.x * after.x + before.y * after.y + before.z * after.z + before.w * after.w);
+		return (float)(2 * Math.Acos(Math.Min(1, dot)) * 180 / Math.PI);
+	}
+
+	[Fact]
+	public void PickingACarStartsItsRaceAfterTheWait()
+	{
+		Build();
+		CoreConfig config = scene.Config;
+		CoreConfig.PlayerData car = config.players[1];
+		int value = 1;
+		foreach (FieldInfo f in typeof(CoreConfig).GetFields().Where(f => f.FieldType == typeof(float)))
+			f.SetValue(config, (float)value++);
+		foreach (FieldInfo f in typeof(CoreConfig.PlayerData).GetFields().Where(f => f.FieldType == typeof(float)))
+			f.SetValue(car, (float)value++);
+		StartRaceEventArgs started = null;
+		Vector3 startPosition = Vector3.zero;
+		EventManager.StartRace += (s, e) => { started = e; startPosition = car.playerGameplay.transform.position; };
+		Engine.Frame();
+		Transform wheel = car.playerSelection.transform.GetComponentsInChildren<WheelSelection>(true)[0].transform;
+		Assert.Equal(20, spin(wheel), 1);
+
+		EventManager.OnSelectToPlay(1, 2);
+		Engine.Run(1.9f);
+		Assert.Null(started);
+		Assert.True(spin(wheel) > 20.5f);
+		Engine.Run(0.2f);
+
+		Assert.Same(car.Player, started.SelectedPlayer);
+		Assert.Equal(1, started.SelectedPlayerInd);
+		foreach (PropertyInfo p in typeof(StartRaceEventArgs).GetProperties().Where(p => !p.Name.StartsWith("Selected")))
+		{
+			string field = char.ToLower(p.Name[0]) + p.Name.Substring(1);
+			object owner = typeof(CoreConfig).GetField(field) != null ? config : car;
+			Assert.Equal(owner.GetType().GetField(field).GetValue(owner), p.GetValue(started));
+		}
+		Assert.Equal(new[] { false, true, false }, config.players.Select(p => p.playerGameplay.activeSelf));
+		Assert.Equal(car.iniGameplayPosition.z, startPosition.z);
+
+		EventManager.OnEndRace();
+		EventManager.OnSelectToPlay(0, 0);
+		Engine.Frame();
+		Assert.True(config.players[0].playerGameplay.activeSelf);
+		Assert.True(listens(config.players[0].Player));
+		Assert.False(listens(car.Player));
+	}
+
+	[Fact]
+	public void AFinishedRaceSavesItsScoresAndAchievements()
+	{
+		Build();
+		NoTraffic();
+		Race();
+		Engine.Run(8);
+		float meters = GameplayData.TotalMeters;
+		Assert.True(meters > 5000 && meters < 15000);
+		Assert.Equal(1, Database.LoadPlayerAchievements());
+		Assert.Equal(new[] { "achievement_slow" }, AlleTro.Bridge.Achievements);
+		EventManager.OnEndRace();
+		Assert.Equal((long)meters, AlleTro.Bridge.Leaderboards[AppEventHandlerData.Instance.LeaderboardId]);
+
+		Launch();
+		Assert.Equal(meters, Database.LoadLastScore());
+		Assert.Equal(meters, Database.LoadHighscore());
+
+		Build();
+		NoTraffic();
+		Race();
+		Engine.Run(2);
+		float lower = GameplayData.TotalMeters;
+		EventManager.OnEndRace();
+
+		Launch();
+		Assert.Equal(lower, Database.LoadLastScore());
+		Assert.Equal(meters, Database.LoadHighscore());
+	}
+
+	[Fact]
+	public void PauseFreezesTheClocksAndResumeRestoresThem()
+	{
+		Build();
+		NoTraffic();
+		Race();
+		Engine.Run(1);
+		Rigidbody body = Car.GetComponent<Rigidbody>();
+		Vector3 velocity = body.velocity;
+		Vector3 position = body.position;
+		float raceTime = GameplayData.RaceTime;
+
+		scene.Gameplay.Pause();
+		Engine.Run(1);
+		Assert.Equal(Gameplay.State.Pause, GameplayData.GameplayState);
+		Assert.Equal(raceTime, GameplayData.RaceTime);
+		Assert.Equal(position.z, body.position.z);
+
+		scene.Gameplay.Resume();
+		Assert.Equal(velocity.z, body.velocity.z);
+		Engine.Run(1);
+		Assert.Equal(raceTime + 1, GameplayData.RaceTime, 1);
+		Assert.True(body.position.z > position.z + 40);
+	}
+
+	[Fact]
+	public void BackFromTheBackgroundHoldsTheRaceForTwoSeconds()
+	{
+		Build();
+		NoTraffic();
+		Race();
+		Engine.Run(1);
+
+		Application.SendPause(true);
+		Application.SendPause(false);
+		float raceTime = GameplayData.RaceTime;
+		Engine.Run(1.9f);
+		Assert.Equal(Gameplay.State.Pause, GameplayData.GameplayState);
+		Assert.Equal(raceTime, GameplayData.RaceTime);
+
+		Engine.Run(0.2f);
+		Assert.Equal(Gameplay.State.Racing, GameplayData.GameplayState);
+		Assert.True(GameplayData.RaceTime > raceTime);
+	}
+}
