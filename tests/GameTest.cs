@@ -96,6 +96,18 @@ public abstract class GameTest : IDisposable
 		Assert.True(condition());
 	}
 
+	/// <summary>
+	/// Degrees the wheel turns in one frame.
+	/// </summary>
+	protected static float Spin(Transform wheel)
+	{
+		Quaternion before = wheel.localRotation;
+		Engine.Frame();
+		Quaternion after = wheel.localRotation;
+		float dot = Math.Abs(before.x * after.x + before.y * after.y + before.z * after.z + before.w * after.w);
+		return (float)(2 * Math.Acos(Math.Min(1, dot)) * 180 / Math.PI);
+	}
+
 	public void Dispose()
 	{
 		Directory.Delete(dataPath, true);

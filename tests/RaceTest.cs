@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -11,18 +12,6 @@ public class RaceTest : GameTest
 		return typeof(EventManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)
 			.Select(f => (Delegate)f.GetValue(null)).Where(d => d != null)
 			.Any(d => d.GetInvocationList().Any(h => h.Target == target));
-	}
-
-	/// <summary>
-	/// Degrees the wheel turns in one frame.
-	/// </summary>
-	private static float spin(Transform wheel)
-	{
-		Quaternion before = wheel.localRotation;
-		Engine.Frame();
-		Quaternion after = wheel.localRotation;
-		float dot = Math.Abs(before.x * after.x + before.y * after.y + before.z * after.z + before.w * after.w);
-		return (float)(2 * Math.Acos(Math.Min(1, dot)) * 180 / Math.PI);
 	}
 
 	[Fact]
@@ -41,12 +30,12 @@ public class RaceTest : GameTest
 		EventManager.StartRace += (s, e) => { started = e; startPosition = car.playerGameplay.transform.position; };
 		Engine.Frame();
 		Transform wheel = car.playerSelection.transform.GetComponentsInChildren<WheelSelection>(true)[0].transform;
-		Assert.Equal(20, spin(wheel), 1);
+		Assert.Equal(20, Spin(wheel), 1);
 
 		EventManager.OnSelectToPlay(1, 2);
 		Engine.Run(1.9f);
 		Assert.Null(started);
-		Assert.True(spin(wheel) > 20.5f);
+		Assert.True(Spin(wheel) > 20.5f);
 		Engine.Run(0.2f);
 
 		Assert.Same(car.Player, started.SelectedPlayer);
@@ -141,5 +130,63 @@ public class RaceTest : GameTest
 		Engine.Run(0.2f);
 		Assert.Equal(Gameplay.State.Racing, GameplayData.GameplayState);
 		Assert.True(GameplayData.RaceTime > raceTime);
+	}
+
+	[Fact]
+	public void ACheckpointCarriesTheTimeLeftOverAndAbortsATimeOut()
+	{
+		Build();
+		NoTraffic();
+		scene.Config.checkpointTimes = new List<float> { 3, 1 };
+		scene.Spawner.checkpointDistance = 100;
+		int crossings = 0;
+		int aborts = 0;
+		EventManager.CheckpointCrossing += (s, e) => crossings++;
+		EventManager.AbortRaceTimeOut += (s, e) => aborts++;
+		Race();
+		float start = Car.transform.position.z;
+
+		RunUntil(() => crossings == 1, 3);
+		Assert.Equal(3 + 1, GameplayData.CheckpointTime, 3);
+		RunUntil(() => GameplayData.CheckpointIni == start + 100, 0.5f);
+		Assert.Equal(start + 200, GameplayData.CheckpointEnd);
+		Assert.Equal(start + 200, scene.Spawner.checkpoint.transform.position.z);
+
+		RunUntil(() => GameplayData.GameplayState == Gameplay.State.TimeOut, 2);
+		RunUntil(() => crossings == 2, 3);
+		Assert.Equal(1, aborts);
+		Assert.Equal(Gameplay.State.Racing, GameplayData.GameplayState);
+		Assert.Equal(4 + 1, GameplayData.CheckpointTime, 3);
+	}
+
+	[Fact]
+	public void ATimeOutLeadsToTheSaveMeCountdownThenToTheDeadEnd()
+	{
+		Build();
+		NoTraffic();
+		scene.Config.checkpointTimes = new List<float> { 1 };
+		List<float> countdowns = new List<float>();
+		EventManager.RaceDead += (s, e) => countdowns.Add(e.DeadCounter);
+		Race();
+
+		RunUntil(() => GameplayData.GameplayState == Gameplay.State.TimeOut, 2);
+		Engine.Run(2.9f);
+		Assert.Equal(Gameplay.State.TimeOut, GameplayData.GameplayState);
+		Engine.Run(0.2f);
+		Assert.Equal(Gameplay.State.Dead, GameplayData.GameplayState);
+		Assert.Equal(new[] { 4f }, countdowns);
+		Engine.Run(3.8f);
+		Assert.Equal(Gameplay.State.Dead, GameplayData.GameplayState);
+		Engine.Run(0.2f);
+		Assert.Equal(Gameplay.State.DeadEnd, GameplayData.GameplayState);
+
+		EventManager.OnEndRace();
+		Database.SaveNoAds(true);
+		EventManager.OnSelectToPlay(0, 0);
+		Engine.Frame();
+		RunUntil(() => GameplayData.GameplayState == Gameplay.State.TimeOut, 2);
+		Engine.Run(3.1f);
+		Assert.Equal(Gameplay.State.DeadEnd, GameplayData.GameplayState);
+		Assert.Single(countdowns);
 	}
 }
