@@ -22,7 +22,7 @@ public sealed class Spawner : MonoBehaviour
 	/// An object this far behind the player is free to be placed again.
 	/// </summary>
 	public float freeDistance = 30f;
-	public float checkpointDistance = 1000f;
+	public float checkpointDistance = 1500f;
 
 	private float nextOpponentPos;
 	private float nextTurboPos;

@@ -29,6 +29,7 @@ namespace UnityEngine
 			this.name = name;
 			Transform t = new Transform();
 			t.gameObject = this;
+			t.name = name;
 			components.Add(t);
 			Engine.objects.Add(this);
 		}
