@@ -45,7 +45,7 @@ namespace Parse
 
 	public sealed class ParseFile
 	{
-		public ParseFile(Uri url)
+		internal ParseFile(Uri url)
 		{
 			Url = url;
 		}
@@ -79,6 +79,7 @@ namespace Parse
 		/// <summary>Fails when no folder was named.</summary>
 		public Task<IEnumerable<T>> FindAsync()
 		{
+			Console.WriteLine("[Parse] FindAsync(" + className + ")");
 			if (ParseClient.folder == null)
 				return Task.FromException<IEnumerable<T>>(new InvalidOperationException("Parse has no server"));
 			JsonElement rows = JsonDocument.Parse(File.ReadAllText(Path.Combine(ParseClient.folder, className + ".json"))).RootElement;

@@ -127,7 +127,6 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return parentTransform; }
-			set { SetParent(value); }
 		}
 
 		/// <summary>Keeps the world position and rotation, as Unity's SetParent does by default.</summary>

@@ -11,15 +11,8 @@ namespace UnityEngine
 	public enum RigidbodyConstraints
 	{
 		None = 0,
-		FreezePositionX = 2,
 		FreezePositionY = 4,
-		FreezePositionZ = 8,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	public struct LayerMask
@@ -110,15 +103,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;
 
-		public virtual Bounds bounds
-		{
-			get { return new Bounds { center = transform.position }; }
-		}
+		public abstract Bounds bounds { get; }
 	}
 
 	/// <summary>Its bounds are an axis-aligned box at the object's position, rotation left aside.</summary>
@@ -135,14 +125,12 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point;
 		public Vector3 normal;
 	}
 
 	public sealed class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
 		public ContactPoint[] contacts;
 	}
 
@@ -150,7 +138,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public float distance;
-		public Vector3 point;
 
 		public Transform transform
 		{
@@ -201,7 +188,7 @@ namespace UnityEngine
 				if (enter <= exit && (!found || enter < hitInfo.distance))
 				{
 					found = true;
-					hitInfo = new RaycastHit { collider = col, distance = enter, point = origin + d * enter };
+					hitInfo = new RaycastHit { collider = col, distance = enter };
 				}
 			}
 			return found;
@@ -280,8 +267,7 @@ namespace UnityEngine
 			}
 			Vector3 normal = Vector3.zero;
 			normal[axis] = a.center[axis] >= b.center[axis] ? 1 : -1;
-			ContactPoint contact = new ContactPoint { normal = normal, point = (a.center + b.center) / 2 };
-			return new Collision { gameObject = other.gameObject, collider = other, contacts = new[] { contact } };
+			return new Collision { gameObject = other.gameObject, contacts = new[] { new ContactPoint { normal = normal } } };
 		}
 
 		private static void send(Collider target, string message, object arg)

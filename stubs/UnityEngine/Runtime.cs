@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 	}
 
-	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
@@ -55,9 +55,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
@@ -262,7 +262,7 @@ namespace UnityEngine
 	/// <summary>Reads a file: URL at once.</summary>
 	public sealed class WWW
 	{
-		public readonly byte[] bytes;
+		private readonly byte[] bytes;
 
 		public WWW(string url)
 		{
@@ -281,14 +281,14 @@ namespace UnityEngine
 			{
 				if (bytes == null)
 					return null;
-				Texture2D t = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+				Texture2D t = new Texture2D(2, 2, TextureFormat.RGB24, false);
 				t.LoadImage(bytes);
 				return t;
 			}
 		}
 	}
 
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	/// <summary>Holds its image bytes as they were loaded.</summary>
 	public class Texture2D : Object
@@ -321,12 +321,11 @@ namespace UnityEngine
 		public Material material = new Material();
 	}
 
+	/// <summary>Nothing is drawn here, so clips have nothing to move.</summary>
 	public sealed class Animation : Behaviour
 	{
-		public bool isPlaying;
-
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public void Rewind() { }
 		public void Sample() { }
 	}
