@@ -113,7 +113,7 @@ public class RaceTest : GameTest
 	}
 
 	[Fact]
-	public void BackFromTheBackgroundHoldsTheRaceForTwoSeconds()
+	public void TheRaceStandsStillInTheBackgroundAndHoldsForTwoSecondsOnComingBack()
 	{
 		Build();
 		NoTraffic();
@@ -121,8 +121,15 @@ public class RaceTest : GameTest
 		Engine.Run(1);
 
 		Application.SendPause(true);
-		Application.SendPause(false);
 		float raceTime = GameplayData.RaceTime;
+		float z = Car.transform.position.z;
+		float limit = GameplayData.CheckpointTime;
+		Engine.Run(5);
+		Assert.Equal(raceTime, GameplayData.RaceTime);
+		Assert.Equal(z, Car.transform.position.z);
+		Assert.Equal(limit, GameplayData.CheckpointTime);
+
+		Application.SendPause(false);
 		Engine.Run(1.9f);
 		Assert.Equal(Gameplay.State.Pause, GameplayData.GameplayState);
 		Assert.Equal(raceTime, GameplayData.RaceTime);

@@ -51,6 +51,7 @@ namespace UnityEngine
 		/// <summary>Host side: the application goes to the background (true) or comes back (false).</summary>
 		public static void SendPause(bool paused)
 		{
+			Engine.background = paused;
 			Engine.SendAll("OnApplicationPause", paused);
 		}
 	}
