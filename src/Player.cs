@@ -373,11 +373,11 @@ public abstract class Player : Character
                     {
                         if (currentLane == Lane.Left)
                         {
-                            leftHit = true;
+                            leftHit = false;
                         }
                         else if (currentLane == Lane.Right)
                         {
-                            leftHit = false;
+                            leftHit = true;
                         }
                         else
                         {

@@ -159,6 +159,18 @@ public class DrivingTest : GameTest
 		Assert.Equal(0, GameplayData.ComboAmount);
 		Assert.True(Car.GetComponent<Rigidbody>().velocity.z < 40);
 		Assert.True(opponent.velocity.z - pushedFrom > 3);
+
+		// Straight into an opponent in the left lane, the car is pushed back toward the middle.
+		for (int i = 0; i < 4; i++)
+		{
+			Touch(false);
+			Engine.Run(0.7f);
+		}
+		PlaceOpponent(Lane.Left, 11);
+		RunUntil(() => hits.Count > 1, 0.5f);
+		Assert.False(hits[1].LeftHit);
+		Engine.Run(0.3f);
+		Assert.Same(Lane.MiddleLeft, Car.NewLane);
 	}
 
 	[Fact]
