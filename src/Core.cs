@@ -33,11 +33,15 @@ public sealed class Core : MonoBehaviour
 	private void OnEnable()
 	{
 		addListeners();
+		if(lastRacePlayerExists())
+			addPlayerListeners(getLastRacePlayer());
 	}
 	
 	private void OnDisable()
 	{
 		removeListeners();
+		if(lastRacePlayerExists())
+			removePlayerListeners(getLastRacePlayer());
 	}
 	
 	/// <summary>
@@ -45,8 +49,8 @@ public sealed class Core : MonoBehaviour
 	/// </summary>
 	private void addListeners()
 	{
-		// Attached in OnEnable and detached in OnDisable, so a disabled Core gets no selection or
-		// end-race events.
+		// Attached in OnEnable and detached in OnDisable, with the last race's car, so a disabled
+		// Core gets no selection or end-race events and its car no race events.
 		EventManager.SelectToPlay += new EventManager.SelectToPlayEventHandler(selectToPlayHandler);
 		EventManager.EndRace += new EventManager.EndRaceEventHandler(endRaceHandler);
 	}
@@ -221,7 +225,8 @@ public sealed class Core : MonoBehaviour
 	
 	private void endRaceHandler(System.Object sender, System.EventArgs e)
 	{
-		// Only hides the car; its handlers stay attached until the next race switches cars.
+		// Only hides the car; its handlers stay attached until the next race switches cars or Core
+		// is disabled.
 		disableSelectedPlayer();
 	}
 	

@@ -55,6 +55,11 @@ public class RaceTest : GameTest
 		Assert.True(config.players[0].playerGameplay.activeSelf);
 		Assert.True(listens(config.players[0].Player));
 		Assert.False(listens(car.Player));
+
+		scene.Core.enabled = false;
+		Assert.False(listens(config.players[0].Player));
+		scene.Core.enabled = true;
+		Assert.True(listens(config.players[0].Player));
 	}
 
 	[Fact]
