@@ -251,7 +251,7 @@ public abstract class Opponent : Character
 	{
 		// Only an idle opponent 80 to 160 units ahead of the player takes the change, and Done
 		// makes the first taker claim it so only one car moves per event.
-		if (!e.Done && !base.IsChangingLane() && e.NewLane != this.currentLane && base.transform.position.z - GameplayData.Player.transform.position.z > this.minDistRandomLane && base.transform.position.z - GameplayData.Player.transform.position.z < this.maxDistRandomLane)
+		if (!e.Done && !base.IsChangingLane() && !this.isChangingToRandomLane() && e.NewLane != this.currentLane && base.transform.position.z - GameplayData.Player.transform.position.z > this.minDistRandomLane && base.transform.position.z - GameplayData.Player.transform.position.z < this.maxDistRandomLane)
 		{
 			this.startRandomLane(e.NewLane);
 			e.Done = true;
@@ -434,10 +434,11 @@ public abstract class Opponent : Character
 	private void OnCollisionStay(Collision col)
 	{
 		bool otherIsPlayer = col.gameObject.layer == this.playerLayer;
-		// Contact persisting over 1 s (ten times the repeat window) since the last hit explodes
-		// the opponent instead of leaving it stuck.
-		if (GameplayData.RaceTime - this.lastCollisionTime > this.timeIgnoreCollisionRepeated * 10f)
+		// Contact with a car persisting over 1 s (ten times the repeat window) since the last hit
+		// explodes the opponent once instead of leaving it stuck.
+		if ((otherIsPlayer || col.gameObject.layer == this.opponentLayer) && GameplayData.RaceTime - this.lastCollisionTime > this.timeIgnoreCollisionRepeated * 10f)
 		{
+			this.lastCollisionTime = GameplayData.RaceTime;
 			EventManager.OnOpponentExplosion(base.transform, otherIsPlayer);
 			base.StartCoroutine(this.deadExplosion(30f, this.rb.position + base.transform.forward, 5f, 1f, 60f));
 		}
