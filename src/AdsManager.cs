@@ -226,6 +226,8 @@ public class AdsManager : MonoBehaviour {
         }
         else if (state.Equals("failed"))
         {
+            // The save-me timer was paused for this video; a video that fails to play ends the run.
+            EventManager.OnDeadEnd();
         }
         else if (state.Equals("audio_starting"))
         {

@@ -171,8 +171,6 @@ public class CrossPromotion : MonoBehaviour
 				{
 					foreach(var iterator in results)
 					{
-						urlsCrossPromotion.Add(iterator.Get<string>("url"));
-						namesCrossPromotion.Add(iterator.Get<string>("title"));
 						// Every row overwrites the interval, so the value from the last row in
 						// query order is kept.
 						Database.SaveCheckTimeCrossPromotion(iterator.Get<float>("time"));
@@ -183,12 +181,23 @@ public class CrossPromotion : MonoBehaviour
 						// Icons are downloaded one after another, in query order.
 						yield return webResource;
 						
+						// A row whose icon did not download is skipped, so icons, URLs and names stay
+						// aligned.
 						if(webResource.texture != null)
+						{
 							iconsCrossPromotion.Add(webResource.texture);
+							urlsCrossPromotion.Add(iterator.Get<string>("url"));
+							namesCrossPromotion.Add(iterator.Get<string>("title"));
+						}
+						webResource.Dispose();
 					}
 					
-					// Needs at least Count results. Each icon is cached to disk and its URL and
-					// name to prefs, so the next launch can skip the fetch.
+					// Needs at least Count icons; with fewer the promotion stays hidden, as when the
+					// query fails. Each icon is cached to disk and its URL and name to prefs, so the
+					// next launch can skip the fetch.
+					if(iconsCrossPromotion.Count < crossPromotionTextures.Count)
+						yield break;
+					
 					for(int i = 0; i < crossPromotionTextures.Count; i++)
 					{
 						crossPromotionTextures[i].mainTexture = iconsCrossPromotion[i];

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -75,7 +76,7 @@ public class ServicesTest : GameTest
 	}
 
 	[Fact]
-	public void TheSaveMeVideoRevivesTheRaceUnlessItEndsEarlyOrThereIsNone()
+	public void TheSaveMeVideoRevivesTheRaceUnlessItEndsEarlyFailsOrThereIsNone()
 	{
 		Build();
 		AdsManager.ShowIncentiviced();
@@ -93,6 +94,13 @@ public class ServicesTest : GameTest
 
 		RunUntil(() => GameplayData.Dead, 16);
 		Bridge.VideoEndsEarly = true;
+		AdsManager.ShowIncentiviced();
+		Assert.Equal(Gameplay.State.DeadEnd, GameplayData.GameplayState);
+
+		EventManager.OnEndRace();
+		Race();
+		RunUntil(() => GameplayData.Dead, 5);
+		Bridge.VideoFails = true;
 		AdsManager.ShowIncentiviced();
 		Assert.Equal(Gameplay.State.DeadEnd, GameplayData.GameplayState);
 	}
@@ -142,6 +150,29 @@ public class ServicesTest : GameTest
 		Launch();
 		Build();
 		ParseClient.Initialize(null);
+		Engine.Run(0.2f);
+		Assert.False(scene.CrossPromotion.IsCrossPromotionEnabled());
+
+		// A server whose first game's icon cannot be downloaded: the games after it move up.
+		string data = Path.Combine(AppContext.BaseDirectory, "Parse", "data");
+		string server = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "server")).FullName;
+		foreach (string icon in Directory.GetFiles(data, "*.png"))
+			File.Copy(icon, Path.Combine(server, Path.GetFileName(icon)));
+		string rows = File.ReadAllText(Path.Combine(data, "CrossAndroid.json")).Replace("icon_one.png", "icon_lost.png");
+		File.WriteAllText(Path.Combine(server, "CrossAndroid.json"), rows.Replace("\"no\"", "\"yes\""));
+		Launch();
+		Build();
+		ParseClient.Initialize(server);
+		Engine.Run(0.2f);
+		Assert.True(scene.CrossPromotion.IsCrossPromotionEnabled());
+		Assert.Equal(new[] { "sample.game.hidden", "sample.game.two", "sample.game.three" }, Enumerable.Range(0, 3).Select(Database.LoadUrlIconCrossPromotion));
+
+		// Fewer icons than slots leave the promotion hidden.
+		File.WriteAllText(Path.Combine(server, "CrossAndroid.json"), rows);
+		File.Delete(Path.Combine(Application.persistentDataPath, "icon0.png"));
+		Launch();
+		Build();
+		ParseClient.Initialize(server);
 		Engine.Run(0.2f);
 		Assert.False(scene.CrossPromotion.IsCrossPromotionEnabled());
 	}

@@ -24,6 +24,9 @@ namespace AlleTro
 		/// <summary>Host side: when set, a rewarded video is closed before its end.</summary>
 		public static bool VideoEndsEarly;
 
+		/// <summary>Host side: when set, a fetched rewarded video fails to play.</summary>
+		public static bool VideoFails;
+
 		public static bool IsPlayerConnected { get; private set; }
 
 		private static void print(string call)
@@ -46,6 +49,7 @@ namespace AlleTro
 			Messages.Clear();
 			fetchedAds.Clear();
 			VideoEndsEarly = false;
+			VideoFails = false;
 			IsPlayerConnected = false;
 			Dialog.open = null;
 		}
@@ -176,6 +180,8 @@ namespace AlleTro
 		public static void showHZIncentivizedAd(string tag)
 		{
 			print("showHZIncentivizedAd(" + tag + ")");
+			if (VideoFails)
+				fetchedAds.Remove("incentivized " + tag);
 			showAd("incentivized " + tag, tag, IncentivizedAdDisplayListenerDelegate, VideoEndsEarly ? "incentivized_result_incomplete" : "incentivized_result_complete");
 		}
 

@@ -260,10 +260,10 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>Reads a file: URL at once.</summary>
-	public sealed class WWW
+	/// <summary>Reads a file: URL at once; Dispose lets go of what it read.</summary>
+	public sealed class WWW : IDisposable
 	{
-		private readonly byte[] bytes;
+		private byte[] bytes;
 
 		public WWW(string url)
 		{
@@ -286,6 +286,11 @@ namespace UnityEngine
 				t.LoadImage(bytes);
 				return t;
 			}
+		}
+
+		public void Dispose()
+		{
+			bytes = null;
 		}
 	}
 
