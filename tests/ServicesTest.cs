@@ -138,19 +138,20 @@ public class ServicesTest : GameTest
 		Assert.Equal(new[] { false, true, false }, scene.CrossPromotion.crossPromotionTextures.Select(t => t.enabled));
 		Application.Quit();
 
-		Launch();
-		Build();
-		ParseClient.Initialize(null);
-		Engine.Run(0.2f);
+		void startAgain(string parseFolder)
+		{
+			Launch();
+			Build();
+			ParseClient.Initialize(parseFolder);
+			Engine.Run(0.2f);
+		}
+		startAgain(null);
 		Assert.True(scene.CrossPromotion.IsCrossPromotionEnabled());
 		Assert.Equal(new[] { false, false, true }, scene.CrossPromotion.crossPromotionTextures.Select(t => t.enabled));
 		Assert.NotNull(scene.CrossPromotion.crossPromotionTextures[2].mainTexture);
 
 		File.Delete(Path.Combine(Application.persistentDataPath, "icon0.png"));
-		Launch();
-		Build();
-		ParseClient.Initialize(null);
-		Engine.Run(0.2f);
+		startAgain(null);
 		Assert.False(scene.CrossPromotion.IsCrossPromotionEnabled());
 
 		// A server whose first game's icon cannot be downloaded: the games after it move up.
@@ -160,20 +161,14 @@ public class ServicesTest : GameTest
 			File.Copy(icon, Path.Combine(server, Path.GetFileName(icon)));
 		string rows = File.ReadAllText(Path.Combine(data, "CrossAndroid.json")).Replace("icon_one.png", "icon_lost.png");
 		File.WriteAllText(Path.Combine(server, "CrossAndroid.json"), rows.Replace("\"no\"", "\"yes\""));
-		Launch();
-		Build();
-		ParseClient.Initialize(server);
-		Engine.Run(0.2f);
+		startAgain(server);
 		Assert.True(scene.CrossPromotion.IsCrossPromotionEnabled());
 		Assert.Equal(new[] { "sample.game.hidden", "sample.game.two", "sample.game.three" }, Enumerable.Range(0, 3).Select(Database.LoadUrlIconCrossPromotion));
 
 		// Fewer icons than slots leave the promotion hidden.
 		File.WriteAllText(Path.Combine(server, "CrossAndroid.json"), rows);
 		File.Delete(Path.Combine(Application.persistentDataPath, "icon0.png"));
-		Launch();
-		Build();
-		ParseClient.Initialize(server);
-		Engine.Run(0.2f);
+		startAgain(server);
 		Assert.False(scene.CrossPromotion.IsCrossPromotionEnabled());
 	}
 }
