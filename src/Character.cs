@@ -86,25 +86,25 @@ public abstract class Character : MonoBehaviour
 	protected Lane closestLane()
 	{
 		Lane result = Lane.Left;
-		float num = Mathf.Abs(this.rb.position.x - Lane.Left.Pos);
-		if (Mathf.Abs(this.rb.position.x - Lane.MiddleLeft.Pos) < num)
+		float closestDistance = Mathf.Abs(this.rb.position.x - Lane.Left.Pos);
+		if (Mathf.Abs(this.rb.position.x - Lane.MiddleLeft.Pos) < closestDistance)
 		{
-			num = Mathf.Abs(this.rb.position.x - Lane.MiddleLeft.Pos);
+			closestDistance = Mathf.Abs(this.rb.position.x - Lane.MiddleLeft.Pos);
 			result = Lane.MiddleLeft;
 		}
-		if (Mathf.Abs(this.rb.position.x - Lane.Middle.Pos) < num)
+		if (Mathf.Abs(this.rb.position.x - Lane.Middle.Pos) < closestDistance)
 		{
-			num = Mathf.Abs(this.rb.position.x - Lane.Middle.Pos);
+			closestDistance = Mathf.Abs(this.rb.position.x - Lane.Middle.Pos);
 			result = Lane.Middle;
 		}
-		if (Mathf.Abs(this.rb.position.x - Lane.MiddleRight.Pos) < num)
+		if (Mathf.Abs(this.rb.position.x - Lane.MiddleRight.Pos) < closestDistance)
 		{
-			num = Mathf.Abs(this.rb.position.x - Lane.MiddleRight.Pos);
+			closestDistance = Mathf.Abs(this.rb.position.x - Lane.MiddleRight.Pos);
 			result = Lane.MiddleRight;
 		}
-		if (Mathf.Abs(this.rb.position.x - Lane.Right.Pos) < num)
+		if (Mathf.Abs(this.rb.position.x - Lane.Right.Pos) < closestDistance)
 		{
-			num = Mathf.Abs(this.rb.position.x - Lane.Right.Pos);
+			closestDistance = Mathf.Abs(this.rb.position.x - Lane.Right.Pos);
 			result = Lane.Right;
 		}
 		return result;
@@ -117,10 +117,10 @@ public abstract class Character : MonoBehaviour
 
 	protected void changeLane(Lane lane)
 	{
-		float num = this.newLane.Pos - this.rb.position.x;
+		float distanceToTarget = this.newLane.Pos - this.rb.position.x;
 		// A new target is accepted mid-change only within deltaNearLane (0.5) of the current
 		// target, so a second request cannot reverse a car that is still far from its lane.
-		if (!this.IsChangingLane() || (this.IsChangingLane() && ((num >= 0f && num <= this.deltaNearLane) || (num <= 0f && num >= -this.deltaNearLane))))
+		if (!this.IsChangingLane() || (this.IsChangingLane() && ((distanceToTarget >= 0f && distanceToTarget <= this.deltaNearLane) || (distanceToTarget <= 0f && distanceToTarget >= -this.deltaNearLane))))
 		{
 			this.newLane = lane;
 		}
@@ -150,28 +150,27 @@ public abstract class Character : MonoBehaviour
 	/// </summary>
 	protected void updateLane(ref Vector3 force)
 	{
-		float num = this.newLane.Pos - this.rb.position.x;
-		bool flag = Mathf.Abs(num) < this.deltaOnLane;
-		if (flag)
+		float distanceToTarget = this.newLane.Pos - this.rb.position.x;
+		if (Mathf.Abs(distanceToTarget) < this.deltaOnLane)
 		{
 			// Arriving is the only place currentLane catches up with newLane, which ends
 			// IsChangingLane.
 			this.currentLane = this.newLane;
 			force.x = 0f;
 		}
-		else if (num > this.deltaNearLane)
+		else if (distanceToTarget > this.deltaNearLane)
 		{
 			force.x = this.accelChangeLaneX * Time.fixedDeltaTime;
 		}
-		else if (num < -this.deltaNearLane)
+		else if (distanceToTarget < -this.deltaNearLane)
 		{
 			force.x = -this.accelChangeLaneX * Time.fixedDeltaTime;
 		}
-		else if (num > this.deltaOnLane)
+		else if (distanceToTarget > this.deltaOnLane)
 		{
 			force.x = this.accelChangeLaneEndX * Time.fixedDeltaTime;
 		}
-		else if (num < -this.deltaOnLane)
+		else if (distanceToTarget < -this.deltaOnLane)
 		{
 			force.x = -this.accelChangeLaneEndX * Time.fixedDeltaTime;
 		}
@@ -185,8 +184,8 @@ public abstract class Character : MonoBehaviour
 		if (this.rb.velocity.z <= this.targetSpeed)
 		{
 			// Forward acceleration drops to 20% while changing lane.
-			float d = (!this.IsChangingLane()) ? 1f : this.accelChangeLaneFactorZ;
-			force.z = this.accelFw * d * Time.fixedDeltaTime;
+			float accelFactor = (!this.IsChangingLane()) ? 1f : this.accelChangeLaneFactorZ;
+			force.z = this.accelFw * accelFactor * Time.fixedDeltaTime;
 		}
 		else if (this.rb.velocity.z >= this.targetSpeed + 1f)
 		{
