@@ -112,8 +112,7 @@ public sealed class LaneManager : MonoBehaviour
 	public Lane chooseLane()
 	{
 		// Integer Range excludes the max, so this yields 0 to 4 with equal odds.
-		int num = UnityEngine.Random.Range(0, 5);
-		switch (num)
+		switch (UnityEngine.Random.Range(0, 5))
 		{
 		case 0:
 			return Lane.Left;
@@ -134,10 +133,10 @@ public sealed class LaneManager : MonoBehaviour
 	{
 		// After the maximum interval a change is forced; between min and max it happens randomly.
 		// With 5 of 1000 per frame at 60 fps, roughly a quarter chance per second.
-		bool flag = GameplayData.RaceTime - this.opponentChangeLaneTime > this.opponentChangeLaneTimeMax;
-		bool flag2 = GameplayData.RaceTime - this.opponentChangeLaneTime > this.opponentChangeLaneTimeMin;
-		bool flag3 = UnityEngine.Random.Range(0, 1000) < this.opponentChangeLaneOdds;
-		if (flag || (flag2 && flag3))
+		bool maxTimePassed = GameplayData.RaceTime - this.opponentChangeLaneTime > this.opponentChangeLaneTimeMax;
+		bool minTimePassed = GameplayData.RaceTime - this.opponentChangeLaneTime > this.opponentChangeLaneTimeMin;
+		bool oddsMet = UnityEngine.Random.Range(0, 1000) < this.opponentChangeLaneOdds;
+		if (maxTimePassed || (minTimePassed && oddsMet))
 		{
 			this.onOpponentRandomChangeLane(this.chooseLane());
 			// The timer restarts even if no opponent accepts the request.
