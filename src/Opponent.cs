@@ -52,14 +52,13 @@ public abstract class Opponent : Character
 			this.rb = base.GetComponent<Rigidbody>();
 			this.playerLayer = LayerMask.NameToLayer("Player");
 			this.opponentLayer = LayerMask.NameToLayer("Opponent");
-			Transform[] componentsInChildren = base.transform.GetComponentsInChildren<Transform>(true);
-			Transform[] array = componentsInChildren;
-			for (int i = 0; i < array.Length; i++)
+			Transform[] children = base.transform.GetComponentsInChildren<Transform>(true);
+			for (int i = 0; i < children.Length; i++)
 			{
-				Transform transform = array[i];
-				if (transform.tag == "Item_Slipsteam")
+				Transform child = children[i];
+				if (child.tag == "Item_Slipsteam")
 				{
-					this.itemSlipsteam = transform.gameObject;
+					this.itemSlipsteam = child.gameObject;
 					this.itemSlipsteamAnim = this.itemSlipsteam.GetComponent<Animation>();
 					this.itemSlipsteamMat = this.itemSlipsteam.GetComponent<Renderer>().material;
 					this.itemSlipsteamColor = this.itemSlipsteamMat.color;
@@ -201,7 +200,6 @@ public abstract class Opponent : Character
 			this.smoothingPause = false;
 			this.rb.isKinematic = true;
 		}
-		yield break;
 	}
 
 	private void resumeHandler(object sender, EventArgs e)
@@ -217,18 +215,18 @@ public abstract class Opponent : Character
 
 	protected override void updateKinematics()
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 force = Vector3.zero;
 		if (this.smoothingPause)
 		{
-			zero.x -= this.rb.velocity.x * this.gripPauseX * Time.fixedDeltaTime;
-			zero.z -= this.rb.velocity.z * this.gripPauseZ * Time.fixedDeltaTime;
+			force.x -= this.rb.velocity.x * this.gripPauseX * Time.fixedDeltaTime;
+			force.z -= this.rb.velocity.z * this.gripPauseZ * Time.fixedDeltaTime;
 		}
 		else
 		{
-			this.updateForward(ref zero);
-			this.updateLane(ref zero);
+			this.updateForward(ref force);
+			this.updateLane(ref force);
 		}
-		this.rb.AddForce(zero, ForceMode.VelocityChange);
+		this.rb.AddForce(force, ForceMode.VelocityChange);
 		// Yaw follows sideways speed: at 0.005 per unit, 10 units/s sideways turns the nose about
 		// 3 degrees.
 		Vector3 direction = new Vector3(this.rb.velocity.x * this.rotCoef, 0f, 1f);
@@ -244,7 +242,6 @@ public abstract class Opponent : Character
 		this.rb.AddForce(Vector3.forward * forwardForce, ForceMode.VelocityChange);
 		this.myCollider.enabled = false;
 		this.EndRunning();
-		yield break;
 	}
 
 	private void opponentRandomChangeLaneHandler(object sender, OpponentRandomChangeLaneEventArgs e)
@@ -332,7 +329,6 @@ public abstract class Opponent : Character
 			yield return 0;
 		}
 		this.resetItemSlipsteamAnim();
-		yield break;
 	}
 
 	private void getItemSlipsteamHandler(object sender, GetItemSlipSteamEventArgs e)
@@ -397,9 +393,9 @@ public abstract class Opponent : Character
 
 	private void OnCollisionEnter(Collision col)
 	{
-		bool flag = col.gameObject.layer == this.playerLayer;
-		bool flag2 = col.gameObject.layer == this.opponentLayer;
-		if (flag || flag2)
+		bool otherIsPlayer = col.gameObject.layer == this.playerLayer;
+		bool otherIsOpponent = col.gameObject.layer == this.opponentLayer;
+		if (otherIsPlayer || otherIsOpponent)
 		{
 			// Repeated contacts with the same object within 0.1 s are ignored.
 			if (GameplayData.RaceTime - this.lastCollisionTime > this.timeIgnoreCollisionRepeated || col.gameObject != this.lastCollisionObj)
@@ -407,26 +403,26 @@ public abstract class Opponent : Character
 				this.lastCollisionTime = GameplayData.RaceTime;
 				this.lastCollisionObj = col.gameObject;
 				// Normal x > 0 means hit from the left; z > 0.5 means hit from behind.
-				bool flag3 = col.contacts[0].normal.x > 0f;
-				bool flag4 = col.contacts[0].normal.z > 0.5f;
+				bool leftHit = col.contacts[0].normal.x > 0f;
+				bool backHit = col.contacts[0].normal.z > 0.5f;
 				// A nearly head-on normal gives no side, so edge lanes push toward the road and
 				// middle lanes pick randomly.
 				if (col.contacts[0].normal.x <= 0.1f && col.contacts[0].normal.x >= -0.1f)
 				{
 					if (this.currentLane == Lane.Left)
 					{
-						flag3 = true;
+						leftHit = true;
 					}
 					else if (this.currentLane == Lane.Right)
 					{
-						flag3 = false;
+						leftHit = false;
 					}
 					else
 					{
-						flag3 = (UnityEngine.Random.Range(0, 2) == 0);
+						leftHit = (UnityEngine.Random.Range(0, 2) == 0);
 					}
 				}
-				this.hit(flag3, flag4, flag, this.getContactPoint(col.contacts[0].normal), base.transform);
+				this.hit(leftHit, backHit, otherIsPlayer, this.getContactPoint(col.contacts[0].normal), base.transform);
 			}
 		}
 	}
@@ -448,9 +444,8 @@ public abstract class Opponent : Character
 	{
 		// Being pushed outward from an edge lane has nowhere to go, so it explodes like a turbo
 		// hit.
-		bool flag = (this.currentLane == Lane.Left && !leftHit) || (this.currentLane == Lane.Right && leftHit);
-		bool isTurboEnabled = GameplayData.IsTurboEnabled;
-		if (isTurboEnabled || flag)
+		bool pushedOutward = (this.currentLane == Lane.Left && !leftHit) || (this.currentLane == Lane.Right && leftHit);
+		if (GameplayData.IsTurboEnabled || pushedOutward)
 		{
 			Vector3 explosionPosition = this.rb.position + base.transform.forward;
 			if (backHit)
@@ -483,17 +478,17 @@ public abstract class Opponent : Character
 
 	private void hitBack(bool leftHit, bool otherIsPlayer)
 	{
-		float num = (!leftHit) ? -1000f : 1000f;
+		float forceX = (!leftHit) ? -1000f : 1000f;
 		// Player rear hits push three times harder forward than hits from other opponents.
-		float num2 = (!otherIsPlayer) ? 1000f : 3000f;
-		this.rb.AddForce(num * Vector3.right + num2 * Vector3.forward, ForceMode.Impulse);
+		float forceZ = (!otherIsPlayer) ? 1000f : 3000f;
+		this.rb.AddForce(forceX * Vector3.right + forceZ * Vector3.forward, ForceMode.Impulse);
 	}
 
 	private void hitSide(bool leftHit)
 	{
-		float num = (!leftHit) ? -2000f : 2000f;
-		float num2 = -1000f;
-		this.rb.AddForce(num * Vector3.right + num2 * Vector3.forward, ForceMode.Impulse);
+		float forceX = (!leftHit) ? -2000f : 2000f;
+		float forceZ = -1000f;
+		this.rb.AddForce(forceX * Vector3.right + forceZ * Vector3.forward, ForceMode.Impulse);
 		// Hit from the left steps right and vice versa; the lane may stay the same at an edge.
 		Lane lane = base.onNextLane(this.currentLane, (!leftHit) ? InputAction.Left : InputAction.Right);
 		if (lane != null)
