@@ -25,18 +25,17 @@ public class OpponentVehicle : Opponent
 
 	private void findIndicators()
 	{
-		Transform[] componentsInChildren = base.transform.GetComponentsInChildren<Transform>(true);
-		Transform[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		Transform[] children = base.transform.GetComponentsInChildren<Transform>(true);
+		for (int i = 0; i < children.Length; i++)
 		{
-			Transform transform = array[i];
-			if (transform.tag == "IndicatorLeft")
+			Transform child = children[i];
+			if (child.tag == "IndicatorLeft")
 			{
-				this.lightIndicatorLeft = transform.gameObject;
+				this.lightIndicatorLeft = child.gameObject;
 			}
-			else if (transform.tag == "IndicatorRight")
+			else if (child.tag == "IndicatorRight")
 			{
-				this.lightIndicatorRight = transform.gameObject;
+				this.lightIndicatorRight = child.gameObject;
 			}
 			// Stops once both are found; a missing tag leaves that light null.
 			if (this.lightIndicatorLeft != null && this.lightIndicatorRight != null)
@@ -62,16 +61,16 @@ public class OpponentVehicle : Opponent
 
 	private void enableIndicator(OpponentVehicle.Indicator indicator)
 	{
-		GameObject gameObject = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
-		gameObject.SetActive(true);
+		GameObject indicatorLight = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
+		indicatorLight.SetActive(true);
 		this.flashingIndicator = indicator;
 		this.indicatorTime = GameplayData.RaceTime;
 	}
 
 	private void disableIndicator(OpponentVehicle.Indicator indicator)
 	{
-		GameObject gameObject = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
-		gameObject.SetActive(false);
+		GameObject indicatorLight = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
+		indicatorLight.SetActive(false);
 		// Any disable clears the flashing state, which is why enableIndicator turns the opposite
 		// light off before turning the wanted one on.
 		this.flashingIndicator = OpponentVehicle.Indicator.None;
@@ -79,8 +78,8 @@ public class OpponentVehicle : Opponent
 
 	private void flashIndicator(OpponentVehicle.Indicator indicator)
 	{
-		GameObject gameObject = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
-		gameObject.SetActive(!gameObject.activeSelf);
+		GameObject indicatorLight = (indicator != OpponentVehicle.Indicator.Left) ? this.lightIndicatorRight : this.lightIndicatorLeft;
+		indicatorLight.SetActive(!indicatorLight.activeSelf);
 		this.indicatorTime = GameplayData.RaceTime;
 	}
 
