@@ -310,25 +310,25 @@ public abstract class Player : Character
     protected override void updateKinematics()
     {
         // Force
-        Vector3 speed = Vector3.zero;
+        Vector3 force = Vector3.zero;
         if (smoothingPause)
         {
             // Grip terms give a drag proportional to velocity, so the body slows smoothly rather
             // than stopping at once.
-            speed.x -= rb.velocity.x * gripPauseX * Time.fixedDeltaTime;
-            speed.z -= rb.velocity.z * gripPauseZ * Time.fixedDeltaTime;
+            force.x -= rb.velocity.x * gripPauseX * Time.fixedDeltaTime;
+            force.z -= rb.velocity.z * gripPauseZ * Time.fixedDeltaTime;
         }
         else if (running)
         {
-            updateForward(ref speed);
-            updateLane(ref speed);
+            updateForward(ref force);
+            updateLane(ref force);
         }
         else
         {
-            speed.x -= rb.velocity.x * gripDeadX * Time.fixedDeltaTime;
-            speed.z -= rb.velocity.z * gripDeadZ * Time.fixedDeltaTime;
+            force.x -= rb.velocity.x * gripDeadX * Time.fixedDeltaTime;
+            force.z -= rb.velocity.z * gripDeadZ * Time.fixedDeltaTime;
         }
-        rb.AddForce(speed, ForceMode.VelocityChange);
+        rb.AddForce(force, ForceMode.VelocityChange);
 
         // Rotation
         Vector3 rotation = new Vector3(rb.velocity.x * rotCoef, 0, 1);
@@ -352,9 +352,9 @@ public abstract class Player : Character
     /// </summary>
     private void OnCollisionEnter(Collision col)
     {
-        bool collisionWithAnimal = col.gameObject.layer == opponentLayer;
+        bool collisionWithOpponent = col.gameObject.layer == opponentLayer;
 
-        if (collisionWithAnimal)
+        if (collisionWithOpponent)
         {
             if (!GameplayData.IsTurboEnabled)
             {
